@@ -1,0 +1,144 @@
+using System.Collections.Generic;
+using System.Runtime.Serialization.Formatters.Binary;
+using UnityEngine;
+using UnityEngine.Networking;
+using UnityEngine.UI;
+
+[System.Serializable]
+public class LevelSaveNew {
+
+    public bool comple;
+
+    public WorkshopData workshop_data;
+
+    public LevelBallObject ball;
+
+    public LevelFinishObject finish;
+
+    public List<LevelSimpleObject> simple_objects = new List<LevelSimpleObject>();
+
+    public List<LevelSwitchObject> switches_objects = new List<LevelSwitchObject>();
+}
+
+[System.Serializable]
+public class WorkshopData
+{
+    public string file_name;
+
+    public string title;
+
+    public string description;
+}
+
+[System.Serializable]
+public class LevelBallObject
+{
+
+    public float pos_x;
+
+    public float pos_y;
+
+    public float pos_z;
+}
+
+
+[System.Serializable]
+public class LevelFinishObject
+{
+
+    public float pos_x;
+
+    public float pos_y;
+
+    public float pos_z;
+
+    public float rot_x;
+
+    public float rot_y;
+
+    public float rot_z;
+}
+
+[System.Serializable]
+public class LevelSimpleObject
+{
+
+    public string name;
+
+    public string id;
+
+    public bool physics;
+
+    public float pos_x;
+
+    public float pos_y;
+
+    public float pos_z;
+
+    public float rot_x;
+
+    public float rot_y;
+
+    public float rot_z;
+
+    public float scale_x;
+
+    public float scale_y;
+
+    public float scale_z;
+}
+
+[System.Serializable]
+public class LevelSwitchObject
+{
+    public string name;
+
+    public bool is_trigger;
+
+    public bool is_on;
+
+    public string id;
+
+    public float pos_x;
+
+    public float pos_y;
+
+    public float pos_z;
+
+    public float rot_x;
+
+    public float rot_y;
+
+    public float rot_z;
+
+    public List<SwitchInfo> s_info = new List<SwitchInfo>();
+
+}
+
+[System.Serializable]
+public class SwitchInfo
+{
+    public string switchsble_id;
+
+    public bool switchable_default;
+}
+
+public class SwitchLine
+{
+
+    public GameObject target;
+
+    public LineRenderer line;
+
+}
+
+public class ObjTransform
+{
+
+    public GameObject obj;
+
+    public Vector3 pos;
+
+    public Quaternion rot;
+
+}
