@@ -1,5 +1,6 @@
 using System;
 using System.IO;
+using System.Linq;
 using UnityEngine;
 using Xunit;
 
@@ -9,15 +10,39 @@ using Xunit;
 public abstract class EngineTest : IDisposable
 {
     protected readonly string data = Path.Combine(Path.GetTempPath(), "game_tests", Guid.NewGuid().ToString("N"));
+    readonly StringWriter errors = new StringWriter();
+    readonly TextWriter stderr = Console.Error;
 
     protected EngineTest()
     {
         Environment.SetEnvironmentVariable("PERSISTENT_DATA_PATH", data);
         Host.Reset();
+        Console.SetError(errors);
     }
 
-    public void Dispose()
+    /// <summary>Boots the example player (init, then main_menu after init_load's time).</summary>
+    protected void Boot() { Player.Start(); Run("wait 2.5"); }
+
+    /// <summary>Runs typed-input commands of the example player, one a line.</summary>
+    protected void Run(string lines) { foreach (string l in lines.Split('\n')) Player.Run(l); }
+
+    protected static GameObject At(string path) => Player.Find(path);
+    protected static T Get<T>(string path) where T : Component => Player.Find(path).GetComponent<T>();
+
+    /// <summary>Where the main camera shows a world point.</summary>
+    protected static Vector3 Screen(Vector3 world) => Camera.main.WorldToScreenPoint(world);
+
+    protected void Click(Vector3 world)
     {
+        Vector3 s = Screen(world);
+        Run($"click {s.x} {s.y}");
+    }
+
+    protected string Errors => errors.ToString();
+
+    public virtual void Dispose()
+    {
+        Console.SetError(stderr);
         Host.Reset();
         if (Directory.Exists(data)) Directory.Delete(data, true);
     }

@@ -35,7 +35,6 @@ namespace UnityEngine
         public static void Press(KeyCode key) => Input.Press(key);
         public static void Release(KeyCode key) => Input.Release(key);
         public static void Mouse(Vector3 position) => Input.mouse = position;
-        public static void Scroll(Vector2 delta) => Input.scroll = delta;
         public static void Axis(string name, float value) => Input.axes[name] = value;
         public static void Touches(params Touch[] touches) => Input.touchList = touches;
         public static bool pointerOverUI { set => EventSystem.pointerOverUI = value; }

@@ -130,7 +130,7 @@ namespace UnityEngine
         {
             a %= 360f;
             if (a < 0) a += 360f;
-            return a >= 359.9999f ? 0 : a;
+            return a >= 359.9999f ? 0 : a + 0f;
         }
 
         public static Quaternion LookRotation(Vector3 forward) => LookRotation(forward, Vector3.up);
@@ -285,9 +285,8 @@ namespace UnityEngine
                 tmax = Math.Min(tmax, t2);
                 if (tmin > tmax) { distance = 0; return false; }
             }
-            if (normal == Vector3.zero) normal = -ray.direction;
             distance = tmin;
-            return true;
+            return normal != Vector3.zero; // an origin inside the box meets no face: Unity ignores that collider
         }
     }
 

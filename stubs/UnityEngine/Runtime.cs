@@ -48,18 +48,17 @@ namespace UnityEngine
         internal static HashSet<KeyCode> held = new HashSet<KeyCode>(), down = new HashSet<KeyCode>(), up = new HashSet<KeyCode>();
         internal static Dictionary<string, float> axes = new Dictionary<string, float>();
         internal static Vector3 mouse;
-        internal static Vector2 scroll;
         internal static Touch[] touchList = new Touch[0];
 
         internal static void Reset()
         {
             held.Clear(); down.Clear(); up.Clear(); axes.Clear();
-            mouse = Vector3.zero; scroll = Vector2.zero; touchList = new Touch[0];
+            mouse = Vector3.zero; touchList = new Touch[0];
         }
 
         internal static void Press(KeyCode k) { if (held.Add(k)) down.Add(k); }
         internal static void Release(KeyCode k) { if (held.Remove(k)) up.Add(k); }
-        internal static void EndFrame() { down.Clear(); up.Clear(); scroll = Vector2.zero; }
+        internal static void EndFrame() { down.Clear(); up.Clear(); }
 
         static KeyCode Named(string name) =>
             name == "up" ? KeyCode.UpArrow : name == "down" ? KeyCode.DownArrow : name == "left" ? KeyCode.LeftArrow
@@ -73,7 +72,8 @@ namespace UnityEngine
         public static bool GetMouseButtonDown(int b) => GetKeyDown(KeyCode.Mouse0 + b);
         public static bool GetMouseButtonUp(int b) => GetKeyUp(KeyCode.Mouse0 + b);
         public static Vector3 mousePosition => mouse;
-        public static Vector2 mouseScrollDelta => scroll;
+        /// <summary>The wheel, as the host sets the axis "Mouse ScrollWheel".</summary>
+        public static Vector2 mouseScrollDelta => new Vector2(0, GetAxis("Mouse ScrollWheel"));
         public static float GetAxis(string name) => axes.TryGetValue(name, out float v) ? v : 0f;
         public static Touch[] touches => touchList.ToArray();
         public static int touchCount => touchList.Length;
