@@ -164,7 +164,8 @@ static class Scenes
         finish.Add<MeshRenderer>(r => r.sharedMaterial = Mat("finish"));
         finish.Add<AudioSource>(a => a.clip = Clip("finish", 3));
         Obj("point", finish.transform, pos: new Vector3(0, 0.5f, 0)).Add<ParticleSystem>();
-        for (int i = 1; i <= 3; i++) Obj(i.ToString(), Obj("root", Obj("Armature", finish.transform).transform).transform);
+        Transform bones = Obj("root", Obj("Armature", finish.transform).transform).transform;
+        for (int i = 1; i <= 3; i++) Obj(i.ToString(), bones);
         finish.Add<finish_trigger>();
         finish.Add<obj_info>(i => { i.hide = true; i.deletable = false; i.can_duplicate = false; i.rotatable = true; i.name_index = 17; });
         finish.Add<obj_id>(i => i.id = "finish");
@@ -196,6 +197,7 @@ static class Scenes
         Obj("screen_cam", tag: "screen_cam", pos: new Vector3(0, 20, 0)).Add<Camera>().transform.rotation = Quaternion.Euler(90, 0, 0);
         Obj("grid", cam.transform).Add<MeshRenderer>().gameObject.Add<grid>();
         tools.Add<fix_ids>();
+        cam.GetComponent<orbit_camera>().locked = false;
         Obj("undo_redo").Add<undo_redo>();
         Obj("workshop").Add<workshop_manager>();
 

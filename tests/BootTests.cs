@@ -20,6 +20,5 @@ public class BootTests : EngineTest
         }
         Assert.Equal(1, PlayerPrefs.GetInt("CurLevel"));
         Assert.Equal(10, PlayerPrefs.GetInt("LevelsCount"));
-        Assert.Equal("", Errors);
     }
 }

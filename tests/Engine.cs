@@ -40,10 +40,12 @@ public abstract class EngineTest : IDisposable
 
     protected string Errors => errors.ToString();
 
+    /// <summary>Fails the test when a script threw or logged an error (Unity logs those and goes on).</summary>
     public virtual void Dispose()
     {
         Console.SetError(stderr);
         Host.Reset();
         if (Directory.Exists(data)) Directory.Delete(data, true);
+        Assert.Equal("", Errors);
     }
 }
