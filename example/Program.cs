@@ -86,7 +86,7 @@ public static class Player
         Type t = p.ParameterType;
         object value =
             arg.StartsWith("@") ? (t == typeof(GameObject) ? Find(arg.Substring(1)) : (object)Find(arg.Substring(1)).GetComponent(t))
-            : t == typeof(string) ? arg
+            : t == typeof(string) ? arg.Trim('"')
             : Convert.ChangeType(arg, t, CultureInfo.InvariantCulture);
         target.SendMessage(method, value);
     }
