@@ -115,7 +115,7 @@ static class Prefabs
             case "magnet":
                 g.tag = "switchable";
                 Solid(g);
-                g.Add<SphereCollider>(c => { c.isTrigger = true; c.radius = 5; });
+                g.Add<SphereCollider>(c => { c.isTrigger = true; c.radius = 3; });
                 g.Add<magnet>();
                 Info(g, 2, false, true);
                 break;

@@ -137,6 +137,7 @@ public class orbit_camera : MonoBehaviour {
             }
           
             if (!pause){
+                MouseInput();
             }
             if (angle.x > max_angle) { angle.x = max_angle; }
             if (angle.x < min_angle) { angle.x = min_angle; }

@@ -1,0 +1,149 @@
+using System.Linq;
+using UnityEngine;
+using UnityEngine.SceneManagement;
+using Xunit;
+
+/// <summary>Story levels opened from the menu and played with typed input.</summary>
+public class PlayTests : EngineTest
+{
+    Transform Ball => At("ball").transform;
+    Rigidbody Body => At("ball").GetComponent<Rigidbody>();
+    T Placed<T>() where T : Component => At("root").GetComponentInChildren<T>();
+
+    /// <summary>Opens a story level from the menu and waits for its start effect to end.</summary>
+    void Play(int level)
+    {
+        PlayerPrefs.SetInt("CurLevel", level);
+        Boot();
+        Run($"send gui OpenLevelsGUI\nsend gui/levels/panel/scroll/buttons/#{level - 1} Click\nwait 3.1");
+        Assert.Equal("story_level", SceneManager.GetActiveScene().name);
+        Run("wait 0.1");
+        Assert.False(Ball.GetComponent<MeshRenderer>().enabled);
+        Run("wait 5");
+        Assert.True(Ball.GetComponent<MeshRenderer>().enabled && !Body.isKinematic);
+    }
+
+    [Fact]
+    public void RollingForwardReachesTheFinishWinsAndOpensTheNextLevel()
+    {
+        Play(1);
+        Run("hold W\nwait 2.5\nrelease W");
+        Assert.True(Body.isKinematic);
+        Assert.Equal("move_player", At("finish").GetComponent<finish_trigger>().state);
+        Run("wait 9");
+        Assert.True(At("gui/win").activeSelf && At("gui/win/panel/next_level").activeSelf);
+        Assert.Equal(2, PlayerPrefs.GetInt("CurLevel"));
+        Run("send gui GoToNextLevel\nwait 3.1");
+        Assert.EndsWith("/levels/2/2.lev", PlayerPrefs.GetString("LevelForLoad"));
+        Assert.NotNull(Placed<cat>());
+    }
+
+    [Fact]
+    public void EscapePausesFreezingBodiesAndResumesTheirVelocity()
+    {
+        Play(4);
+        Run("hold I");
+        Assert.Single(UnityEngine.Object.FindObjectsOfType<LineRenderer>());
+        Run("release I\nwait 0.1");
+        Assert.Empty(UnityEngine.Object.FindObjectsOfType<LineRenderer>());
+        Run("hold UpArrow\nwait 0.5\nrelease UpArrow");
+        Vector3 v = Body.velocity;
+        Assert.True(v.z < -1 && v.x == 0);
+        Run("key Escape");
+        Vector3 at = Ball.position;
+        Run("wait 1");
+        Assert.True(At("gui/pause").activeSelf && !At("gui/game").activeSelf && Body.isKinematic);
+        Assert.Equal(at, Ball.position);
+        Run("key Escape");
+        Assert.False(Body.isKinematic || At("gui/pause").activeSelf);
+        Assert.Equal(v, Body.velocity);
+    }
+
+    [Fact]
+    public void FallingAfterACheckpointReturnsThereAndBackReloadAndExitWork()
+    {
+        Play(3);
+        Run("hold W\nwait 1.5\nrelease W");
+        Transform hologram = Placed<check_point_trigger>().transform.Find("hologram");
+        Assert.True(hologram.gameObject.activeSelf);
+        Ball.position = At("death_trigger").transform.position;
+        Run("wait 0.1");
+        Assert.Equal(hologram.position, Ball.position);
+        Assert.Equal(Vector3.zero, Body.velocity);
+        Ball.position = new Vector3(5, 0.5f, 5);
+        Run("key Escape\nsend gui BackToLastChekpoint");
+        Assert.Equal(hologram.position, Ball.position);
+        Run("send gui ReloadLevel\nwait 3.1\nwait 0.1");
+        Assert.False(Placed<check_point_trigger>().transform.Find("hologram").gameObject.activeSelf);
+        Run("send gui EitToMainMenu\nwait 3.1");
+        Assert.Equal("main_menu", SceneManager.GetActiveScene().name);
+    }
+}
+
+public class PlayRuleTests : EngineTest
+{
+    Rigidbody Body => At("ball").GetComponent<Rigidbody>();
+    orbit_camera Cam => UnityEngine.Object.FindObjectOfType<orbit_camera>();
+
+    void Open(string file, int story)
+    {
+        Boot();
+        PlayerPrefs.SetString("LevelForLoad", file);
+        PlayerPrefs.SetInt("IsStoryLevel", story);
+        Run("send gui LoadLevelUser " + file);
+        PlayerPrefs.SetInt("IsStoryLevel", story);
+        Run("wait 3.1\nwait 5.2");
+    }
+
+    [Fact]
+    public void NextLevelFromTheLastGoesToTheMenuAndUserLevelsHaveNoNext()
+    {
+        Open($"{data}/user_levels/x.lev", 0);
+        Assert.False(At("gui/win/panel/next_level").activeSelf);
+        Open($"{data}/levels/10/10.lev", 1);
+        Assert.True(At("gui/win/panel/next_level").activeSelf);
+        Run("send gui GoToNextLevel\nwait 3.1");
+        Assert.Equal("main_menu", UnityEngine.SceneManagement.SceneManager.GetActiveScene().name);
+    }
+
+    [Fact]
+    public void BoundKeysRollTheBallRelativeToTheCameraAndStopOnRelease()
+    {
+        Open($"{data}/levels/1/1.lev", 1);
+        Run("hold D\nwait 0.5");
+        Assert.True(Body.velocity.x < -1);
+        Run("release D");
+        Vector3 v = Body.velocity;
+        Run("hold DownArrow\nwait 0.5\nrelease DownArrow\nwait 0.5");
+        Assert.True(Body.velocity.z > 1);
+        Assert.Equal(v.x, Body.velocity.x, 3);
+        Run("send gui/game/joy_area/joy TouchTexture");
+        Host.Touches(new Touch { phase = TouchPhase.Began, position = new Vector2(250, 200) });
+        Run("wait 0.1");
+        Assert.Equal(0.5f, Get<joy>("gui/game/joy_area/joy").axies.x, 3);
+    }
+
+    [Fact]
+    public void CameraTurnsAndZoomsWithinLimitsFollowsInPlayAndOnScreenControlsWork()
+    {
+        Boot();
+        Run("send gui LoadEditor\nwait 3.5\nhold Mouse1\naxis Mouse X 2\nwait 0.5\naxis Mouse Y 100\naxis Mouse X 0\nrelease Mouse1\naxis Mouse Y 0");
+        Assert.True(Cam.angle.x == 80 && Cam.angle.y > 100);
+        Run("axis Mouse Y -100\nwait 0.1");
+        Assert.Equal(80, Cam.angle.x);
+        Run("hold Mouse1\nrelease Mouse1\naxis Mouse Y 0");
+        Assert.Equal(-40, Cam.angle.x);
+        Run("axis Mouse ScrollWheel 1\nwait 1\naxis Mouse ScrollWheel 0");
+        Assert.Equal(3, Cam.dist.z);
+        Run("axis Mouse ScrollWheel -5\nwait 1\naxis Mouse ScrollWheel 0");
+        Assert.Equal(20, Cam.dist.z);
+
+        Run("send gui TestGame");
+        At("ball").transform.position = new Vector3(5, 0.5f, 5);
+        Run("wait 1");
+        Assert.True(Vector3.Distance(new Vector3(5, 0.5f, 5), Cam.transform.position) < 0.01f);
+        Host.platform = RuntimePlatform.Android;
+        Run("send gui/arrows UpDown\nwait 0.5\nsend gui/arrows UpUp");
+        Assert.True(Body.velocity.magnitude > 1);
+    }
+}
