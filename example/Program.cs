@@ -35,7 +35,7 @@ public static class Player
 
     static float F(string s) => float.Parse(s, CultureInfo.InvariantCulture);
 
-    /// <summary>Runs one command: wait, send, key, hold, release, mouse, click, axis, show or quit.</summary>
+    /// <summary>Runs one command: wait, send, set, key, hold, release, mouse, click, axis, show or quit.</summary>
     public static void Run(string line)
     {
         string[] w = line.Trim().Split(' ', StringSplitOptions.RemoveEmptyEntries);
@@ -44,6 +44,7 @@ public static class Player
         {
             case "wait": Host.Wait(F(w[1])); break;
             case "send": Send(Find(w[1]), w[2], w.Length > 3 ? string.Join(" ", w.Skip(3)) : null); break;
+            case "set": Set(Find(w[1]), string.Join(" ", w.Skip(2)).Trim('"')); break;
             case "key": Host.Press(Key(w[1])); Host.Step(); Host.Release(Key(w[1])); Host.Step(); break;
             case "hold": Host.Press(Key(w[1])); Host.Step(); break;
             case "release": Host.Release(Key(w[1])); Host.Step(); break;
@@ -89,6 +90,15 @@ public static class Player
             : t == typeof(string) ? arg.Trim('"')
             : Convert.ChangeType(arg, t, CultureInfo.InvariantCulture);
         target.SendMessage(method, value);
+    }
+
+    /// <summary>Sets a control's value as the player's click or typing would, calling no handler.</summary>
+    static void Set(GameObject g, string v)
+    {
+        if (g.GetComponent<Toggle>() is Toggle toggle) toggle.isOn = bool.Parse(v);
+        if (g.GetComponent<Slider>() is Slider slider) slider.value = F(v);
+        if (g.GetComponent<Dropdown>() is Dropdown drop) drop.value = int.Parse(v);
+        if (g.GetComponent<InputField>() is InputField input) input.text = v;
     }
 
     /// <summary>Prints the subtree: names, active flags and the values of the UI controls.</summary>

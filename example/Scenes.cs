@@ -162,7 +162,7 @@ static class Scenes
         GameObject finish = Obj("finish", tag: "finish", pos: new Vector3(0, 0.5f, -10));
         Trigger(finish, new Vector3(2, 2, 2));
         finish.Add<MeshRenderer>(r => r.sharedMaterial = Mat("finish"));
-        finish.Add<AudioSource>(a => a.clip = Clip("finish", 3));
+        finish.Add<AudioSource>(a => { a.clip = Clip("finish", 3); a.volume = 0.5f; });
         Obj("point", finish.transform, pos: new Vector3(0, 0.5f, 0)).Add<ParticleSystem>();
         Transform bones = Obj("root", Obj("Armature", finish.transform).transform).transform;
         for (int i = 1; i <= 3; i++) Obj(i.ToString(), bones);

@@ -1,7 +1,8 @@
 /*
- * Rolls the player's ball by turning key input (on Android, on-screen button input) into a
- * camera-relative horizontal force, and keeps start and checkpoint positions for respawns. Update
- * reads the keys or the button axes and rotates them by the orbit camera's transform into move_axis. FixedUpdate applies that force and
+ * Rolls the player's ball by turning key input (on Android, on-screen button input) and the
+ * gamepad into a camera-relative horizontal force, and keeps start and checkpoint positions for
+ * respawns. Update reads the keys or the button axes and rotates them by the orbit camera's
+ * transform into move_axis. FixedUpdate applies that force and
  * caps speed only while the ball touches something. Pause freezes the body and restores its
  * velocities on resume, and the collision callbacks drive a rolling sound whose volume and pitch
  * follow speed.
@@ -154,6 +155,7 @@ public class ball_control : MonoBehaviour {
 				MobileInput ();
 			else
 				Move ();
+			GamePadInput ();
 			// Combines the button and gamepad vectors in the camera's frame, then flattens the
 			// result onto the ground plane so camera pitch does not push the ball up or down.
 			move_axis = camera_origin.transform.TransformDirection (input_axis + game_pad_input_vector);
@@ -197,5 +199,9 @@ public class ball_control : MonoBehaviour {
 
 	void GamePadInput()
 	{
+		// The chosen stick or d-pad, negated as MobileInput negates the on-screen arrows.
+		Vector2 a = jm.GetAxis (jm.ball_input);
+		game_pad_input_vector.x = -a.x;
+		game_pad_input_vector.z = -a.y;
 	}
 }

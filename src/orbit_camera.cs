@@ -138,6 +138,7 @@ public class orbit_camera : MonoBehaviour {
           
             if (!pause){
                 MouseInput();
+                GamePadInput();
             }
             if (angle.x > max_angle) { angle.x = max_angle; }
             if (angle.x < min_angle) { angle.x = min_angle; }
@@ -168,6 +169,15 @@ public class orbit_camera : MonoBehaviour {
         
         dist.z -= Input.mouseScrollDelta.y;
                                        
+    }
+
+    void GamePadInput(){
+        game_pad_input_vector = jm.GetAxis(jm.cam_input);
+        angle.x += game_pad_input_vector.y * speed_rot;
+        angle.y += game_pad_input_vector.x * speed_rot;
+
+        if (jm.GetButton(jm.zoom_in)) { dist.z -= 1; }
+        if (jm.GetButton(jm.zoom_out)) { dist.z += 1; }
     }
 
     void TouchInput(){

@@ -464,6 +464,7 @@ public class settings_manager : MonoBehaviour
 		cam_move_index = i;
 		if(joy_man != null)
 		{
+			joy_man.cam_input = (InputType)i;
 		}
 	}
 	public void SetBallMoveType(int i)
@@ -472,6 +473,7 @@ public class settings_manager : MonoBehaviour
 		ball_move_index = i;
 		if(joy_man != null)
 		{
+			joy_man.ball_input = (InputType)i;
 		}
 	}
 	
@@ -481,6 +483,7 @@ public class settings_manager : MonoBehaviour
 		zoom_in_button = i;
 		if(joy_man != null)
 		{
+			joy_man.zoom_in = (JoysticButtons)i;
 		}
 	}
 	public void SetZoomOutButton(int i)
@@ -489,6 +492,7 @@ public class settings_manager : MonoBehaviour
 		zoom_out_button = i;
 		if(joy_man != null)
 		{
+			joy_man.zoom_out = (JoysticButtons)i;
 		}
 	}
 	
