@@ -60,6 +60,8 @@ namespace UnityEngine
             Resources.registered.Clear();
             Shader.known.Clear();
             Time.now = 0;
+            Time.step = 1f / 60f;
+            Screen.SetResolution(1280, 720, true);
             Application.quitting = false;
             Application.platform = RuntimePlatform.LinuxPlayer;
             EventSystem.pointerOverUI = false;
