@@ -204,6 +204,7 @@ static class Prefabs
         Ui(workshopButton.transform, "unsubscrible", false);
         workshopButton.GetComponent<Button>().interactable = false;
         workshopButton.Add<load_from_workshop>();
+        workshopButton.Add<load_button>();
 
         gizmo = Obj("gizmo_move");
         string[] axes = { "x", "y", "z" };

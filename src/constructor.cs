@@ -251,6 +251,7 @@ public class constructor : MonoBehaviour {
 
         editor_send_to_workshop_window.SetActive( false );
         SendToWorkshopSade(true);
+        wp_manager.SendLevel(this, Application.persistentDataPath + "/" + user_folder + "/" + level_workshop_name, level_workshop_title, level_workshop_description, editor_workshop_send_as_new.isOn);
     }
 
     public void SendToWorkshopSade(bool e){

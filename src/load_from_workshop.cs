@@ -71,10 +71,12 @@ public class load_from_workshop : MonoBehaviour
 
 	public void SubUnsub (int s)
 	{
+		FindObjectOfType<workshop_manager>().SubUnsub(this, s);
 	}
 
 	public void Download ()
 	{
+		FindObjectOfType<workshop_manager>().Download(this);
 	}
 
 	public void OnSubUnsib (int s)
@@ -103,6 +105,7 @@ public class load_from_workshop : MonoBehaviour
 
 	public void OpenInfoURL ()
 	{
+		Application.OpenURL(info_url);
 	}
 
 }

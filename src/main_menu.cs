@@ -217,6 +217,17 @@ public class main_menu : MonoBehaviour
 	{
 		aud.PlayOneShot(click);
 		constructor.ClearLoadScroll(level_scroll);
+		wp_manager.GetItems(this);
+	}
+
+	public void WorkshopShade (bool e)
+	{
+		download_from_workshop_shade.SetActive(e);
+	}
+
+	public void WorkshopError ()
+	{
+		download_error.SetActive(true);
 	}
 
 	public void LoadLevelFromWorkshop (string fol, string f)
