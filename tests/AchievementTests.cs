@@ -96,7 +96,7 @@ public class AchievementTests : EngineTest
         Assert.Empty(saved.boxes);
         for (int i = 0; i < 25; i++)
         {
-            obj_id box = new GameObject().AddComponent<obj_id>();
+            obj_id box = new GameObject("box").AddComponent<obj_id>();
             box.id = "b" + i;
             Achievements.SetBox(box);
         }

@@ -72,6 +72,15 @@ public abstract class EditorTest : EngineTest
         return g;
     }
 
+    /// <summary>Links targets to the n-th switch by clicking them, each link on at start when on is set.</summary>
+    protected void Link(int n, bool on, params GameObject[] targets)
+    {
+        Run($"send gui/editor/main/switch_edit_buttons/#{n} EditThisButton");
+        foreach (GameObject t in targets) Click(t.transform.position);
+        for (int i = 0; i < targets.Length; i++) Run($"send gui/editor/buttons_controls/panel/scroll/buttons/#{i} OnOff {on}");
+        Run("send gui ApplyEditSwitch");
+    }
+
     protected static bool Shown(string path) => At(path).activeInHierarchy;
     protected static Color ImageColor(GameObject g) => g.GetComponent<Image>().color;
 }

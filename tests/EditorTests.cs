@@ -186,13 +186,6 @@ public class EditorTests : EditorTest
 
 public class EditorPlayAndRuleTests : EditorTest
 {
-    void Link(GameObject target)
-    {
-        Run("send gui/editor/main/switch_edit_buttons/#0 EditThisButton");
-        Click(target.transform.position);
-        Run("send gui ApplyEditSwitch");
-    }
-
     [Fact]
     public void TestGameArmsTheLevelAndStopTestPutsEverythingBack()
     {
@@ -201,7 +194,7 @@ public class EditorPlayAndRuleTests : EditorTest
         GameObject sw = PlaceAt("dynamic", 0, new Vector3(0, 0, -3));
         GameObject check = PlaceAt("static", 4, new Vector3(3, 0.5f, -5));
         GameObject box = PlaceAt("cubes", 0, new Vector3(3, 0.5f, -3));
-        Link(door);
+        Link(0, false, door);
         Transform ball = At("ball").transform, death = At("death_trigger").transform;
 
         Run("send gui TestGame");
@@ -269,8 +262,7 @@ public class EditorPlayAndRuleTests : EditorTest
         OpenEditor();
         GameObject door = PlaceAt("dynamic", 2, new Vector3(0, 0.5f, -7));
         GameObject sw = PlaceAt("dynamic", 0, new Vector3(0, 0, -3));
-        Link(door);
-        Run($"send {"gui/editor/main/switch_edit_buttons/#0"} EditThisButton\nsend gui/editor/buttons_controls/panel/scroll/buttons/#0 OnOff true\nsend gui ApplyEditSwitch");
+        Link(0, true, door);
         string id = sw.GetComponent<obj_id>().id;
         Run("send gui GoToRemoveObjects");
         Click(sw.transform.position);

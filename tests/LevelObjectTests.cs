@@ -7,18 +7,9 @@ public class LevelObjectTests : EditorTest
 {
     Transform Ball => At("ball").transform;
 
-    /// <summary>Links targets to the n-th switch, each link on at start when on is set.</summary>
-    void Link(int n, bool on, params GameObject[] targets)
-    {
-        Run($"send gui/editor/main/switch_edit_buttons/#{n} EditThisButton");
-        foreach (GameObject t in targets) Click(t.transform.position);
-        for (int i = 0; i < targets.Length; i++) Run($"send gui/editor/buttons_controls/panel/scroll/buttons/#{i} OnOff {on}");
-        Run("send gui ApplyEditSwitch");
-    }
-
     /// <summary>What the physics engine would report: other hits g near its top corner at that speed.</summary>
     static void Hit(GameObject g, Collider other, float speed) =>
-        g.SendMessage("OnCollisionEnter", new Collision(Vector3.up * speed, new ContactPoint(g.transform.position + Vector3.one * 0.45f, Vector3.up, g.GetComponent<Collider>(), other)));
+        g.SendMessage("OnCollisionEnter", new Collision(Vector3.up * speed, new ContactPoint(g.transform.position + Vector3.one * 0.45f, other)));
 
     [Fact]
     public void PlainSwitchTogglesPerBodyTriggeredHoldsWhileOccupiedAndDoorOpensOnlyUnpaused()

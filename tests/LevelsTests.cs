@@ -17,10 +17,8 @@ public class LevelsTests : EditorTest
         GameObject loader = PlaceAt("dynamic", 3, new Vector3(3, 0, -6));
         GameObject box = PlaceAt("cubes", 0, new Vector3(-3, 0.5f, -3));
         GameObject sw = PlaceAt("dynamic", 0, new Vector3(0, 0, -3));
-        Run("send gui/editor/main/switch_edit_buttons/#0 EditThisButton");
-        Click(door.transform.position);
-        Click(loader.transform.position);
-        Run("send gui/editor/buttons_controls/panel/scroll/buttons/#1 OnOff true\nsend gui DefaultIsOnSwitch true\nsend gui ApplyEditSwitch");
+        Link(0, false, door, loader);
+        Run("send gui/editor/main/switch_edit_buttons/#0 EditThisButton\nsend gui/editor/buttons_controls/panel/scroll/buttons/#1 OnOff true\nsend gui DefaultIsOnSwitch true\nsend gui ApplyEditSwitch");
         Pick(box);
         Run("send gui UsePhysicsChange false\nsend gui ApplyObjToEdit");
         Pick(At("ball"));

@@ -1,7 +1,6 @@
 // What a host (the example player, or a test) needs to run the stand-in: register scene builders,
 // prefabs and shaders, set the input for the coming frames, and step frames.
 using System;
-using UnityEngine.EventSystems;
 using UnityEngine.SceneManagement;
 
 namespace UnityEngine
@@ -29,15 +28,14 @@ namespace UnityEngine
 
         public static void AddShader(string name) => Shader.known.Add(name);
 
-        public static RuntimePlatform platform { set => Application.platform = value; }
+        internal static RuntimePlatform platform { set => Application.platform = value; }
         public static bool quitting => Application.quitting;
 
         public static void Press(KeyCode key) => Input.Press(key);
         public static void Release(KeyCode key) => Input.Release(key);
         public static void Mouse(Vector3 position) => Input.mouse = position;
         public static void Axis(string name, float value) => Input.axes[name] = value;
-        public static void Touches(params Touch[] touches) => Input.touchList = touches;
-        public static bool pointerOverUI { set => EventSystem.pointerOverUI = value; }
+        internal static void Touches(params Touch[] touches) => Input.touchList = touches;
 
         /// <summary>Runs one frame of Time.deltaTime (1/60 s).</summary>
         public static void Step() => Engine.Frame();
@@ -49,7 +47,7 @@ namespace UnityEngine
         }
 
         /// <summary>Forgets every object, scene, asset and setting: a fresh engine.</summary>
-        public static void Reset()
+        internal static void Reset()
         {
             Engine.Reset();
             Coroutines.Reset();
@@ -64,7 +62,6 @@ namespace UnityEngine
             Screen.SetResolution(1280, 720, true);
             Application.quitting = false;
             Application.platform = RuntimePlatform.LinuxPlayer;
-            EventSystem.pointerOverUI = false;
         }
     }
 }

@@ -17,7 +17,6 @@ namespace UnityEngine
         public AudioClip clip;
         public float volume = 1f;
         public float pitch = 1f;
-        public bool loop;
         [System.NonSerialized] internal float played;
         [System.NonSerialized] internal AudioClip lastOneShot;
         public bool isPlaying { get; private set; }
@@ -38,7 +37,7 @@ namespace UnityEngine
 
         void ITicking.Tick(float dt)
         {
-            if (!isPlaying || loop) return;
+            if (!isPlaying) return;
             played += dt;
             if (played >= clip.length) isPlaying = false;
         }

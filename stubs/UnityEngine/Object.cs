@@ -44,7 +44,7 @@ namespace UnityEngine
 
         public static T FindObjectOfType<T>() where T : Object => (T)FindObjectOfType(typeof(T));
         public static T[] FindObjectsOfType<T>() where T : Object => (T[])FindObjectsOfType(typeof(T));
-        public static Object FindObjectOfType(Type type) => Engine.Find(type).FirstOrDefault();
+        static Object FindObjectOfType(Type type) => Engine.Find(type).FirstOrDefault();
         public static Object[] FindObjectsOfType(Type type)
         {
             var found = Engine.Find(type).ToList();
@@ -61,7 +61,6 @@ namespace UnityEngine
         [NonSerialized] internal bool asset, dontDestroy, pendingDestroy;
         bool active = true;
 
-        public GameObject() : this("New Game Object") { }
         public GameObject(string name)
         {
             this.name = name;
@@ -145,9 +144,6 @@ namespace UnityEngine
         public T GetComponentInParent<T>() => go.GetComponentInParent<T>();
 
         public void SendMessage(string method, SendMessageOptions options) => go.SendMessage(method, options);
-        public void SendMessage(string method, object value, SendMessageOptions options) => go.SendMessage(method, value, options);
-        public void BroadcastMessage(string method, SendMessageOptions options) => go.BroadcastMessage(method, options);
-        public void BroadcastMessage(string method, object value, SendMessageOptions options) => go.BroadcastMessage(method, value, options);
     }
 
     public class Behaviour : Component
@@ -163,7 +159,7 @@ namespace UnityEngine
                 if (Engine.Live(this) && awoken && go.activeInHierarchy) Engine.Call(this, value ? "OnEnable" : "OnDisable");
             }
         }
-        public bool isActiveAndEnabled => on && go != null && go.activeInHierarchy;
+        internal bool isActiveAndEnabled => on && go != null && go.activeInHierarchy;
         [NonSerialized] internal bool awoken, started;
     }
 

@@ -15,7 +15,7 @@ namespace UnityEngine
         public bool enabled = true;
         public bool isTrigger;
         public Vector3 center;
-        public Rigidbody attachedRigidbody
+        internal Rigidbody attachedRigidbody
         {
             get
             {
@@ -25,7 +25,7 @@ namespace UnityEngine
             }
         }
         internal virtual Bounds LocalBounds => new Bounds(center, Vector3.one);
-        public Bounds bounds
+        internal Bounds bounds
         {
             get
             {
@@ -60,7 +60,7 @@ namespace UnityEngine
     public class Rigidbody : Component
     {
         public Vector3 velocity, angularVelocity;
-        public float mass = 1f;
+        internal float mass = 1f;
         public bool isKinematic;
         public float maxAngularVelocity = 7f;
 
@@ -105,20 +105,18 @@ namespace UnityEngine
 
     public struct ContactPoint
     {
-        public ContactPoint(Vector3 point, Vector3 normal, Collider thisCollider, Collider otherCollider)
+        internal ContactPoint(Vector3 point, Collider otherCollider)
         {
-            this.point = point; this.normal = normal; this.thisCollider = thisCollider; this.otherCollider = otherCollider;
+            this.point = point; this.otherCollider = otherCollider;
         }
         public Vector3 point { get; }
-        public Vector3 normal { get; }
-        public Collider thisCollider { get; }
         public Collider otherCollider { get; }
     }
 
     /// <summary>Built by the host or a test, as the physics engine would report a contact.</summary>
     public class Collision
     {
-        public Collision(Vector3 relativeVelocity, params ContactPoint[] contacts)
+        internal Collision(Vector3 relativeVelocity, params ContactPoint[] contacts)
         {
             this.relativeVelocity = relativeVelocity;
             this.contacts = contacts;
@@ -129,7 +127,7 @@ namespace UnityEngine
 
     public static class Physics
     {
-        public const int DefaultRaycastLayers = ~(1 << 2);
+        const int DefaultRaycastLayers = ~(1 << 2);
         static HashSet<(Collider, Collider)> touching = new HashSet<(Collider, Collider)>();
 
         internal static void Reset() => touching.Clear();

@@ -27,14 +27,14 @@ namespace UnityEngine
     {
         [NonSerialized] internal Dictionary<int, float> floats = new Dictionary<int, float>();
         public Material(Shader shader) { this.shader = shader; name = shader?.name; }
-        public Material(Material source)
+        internal Material(Material source)
         {
             name = source.name;
             shader = source.shader;
             color = source.color;
             floats = new Dictionary<int, float>(source.floats);
         }
-        public Shader shader { get; }
+        internal Shader shader { get; }
         public Color color { get; set; } = Color.white;
         public void SetFloat(int nameID, float value) => floats[nameID] = value;
     }
@@ -156,8 +156,8 @@ namespace UnityEngine
 
     public class Camera : Behaviour
     {
-        public float fieldOfView = 60f;
-        public float nearClipPlane = 0.3f;
+        internal float fieldOfView = 60f;
+        internal float nearClipPlane = 0.3f;
         public RenderTexture targetTexture { get; set; }
 
         public static Camera main =>

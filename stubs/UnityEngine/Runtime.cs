@@ -13,11 +13,10 @@ namespace UnityEngine
     {
         internal static double now;
         internal static float step = 1f / 60f;
-        public static float time => (float)now;
         public static float deltaTime => step;
         public static float unscaledDeltaTime => step;
         public static float timeScale => 1f;
-        public static float fixedDeltaTime => 0.02f;
+        internal static float fixedDeltaTime => 0.02f;
         internal static void Advance() => now += step;
     }
 
@@ -85,7 +84,6 @@ namespace UnityEngine
     public struct Resolution
     {
         public int width, height;
-        public override string ToString() => width + " x " + height;
     }
 
     public static class Screen
@@ -145,11 +143,11 @@ namespace UnityEngine
         public static bool visible { get; set; } = true;
     }
 
-    public static class Debug
+    static class Debug
     {
-        public static void Log(object message) => Console.WriteLine(message);
-        public static void LogError(object message) => Console.Error.WriteLine(message);
-        public static void LogException(Exception e) => Console.Error.WriteLine(e);
+        internal static void Log(object message) => Console.WriteLine(message);
+        internal static void LogError(object message) => Console.Error.WriteLine(message);
+        internal static void LogException(Exception e) => Console.Error.WriteLine(e);
     }
 
     /// <summary>Kept in persistentDataPath/playerprefs.json, written on every change.</summary>

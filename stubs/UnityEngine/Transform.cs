@@ -17,11 +17,7 @@ namespace UnityEngine
         [NonSerialized] internal Transform par;
         [NonSerialized] internal List<Transform> children = new List<Transform>();
 
-        public Transform parent
-        {
-            get => par;
-            set => SetParent(value);
-        }
+        public Transform parent => par;
         public Transform root => par == null ? this : par.root;
         public int childCount => children.Count;
         public Transform GetChild(int i) => children[i];
@@ -31,7 +27,7 @@ namespace UnityEngine
         public Quaternion localRotation { get => lr; set => lr = value.Normalized(); }
         public Vector3 localScale { get => ls; set => ls = value; }
 
-        public Matrix4x4 localToWorldMatrix =>
+        internal Matrix4x4 localToWorldMatrix =>
             par == null ? Matrix4x4.TRS(lp, lr, ls) : par.localToWorldMatrix * Matrix4x4.TRS(lp, lr, ls);
         public Matrix4x4 worldToLocalMatrix =>
             par == null ? Matrix4x4.InverseTRS(lp, lr, ls) : Matrix4x4.InverseTRS(lp, lr, ls) * par.worldToLocalMatrix;
@@ -46,14 +42,13 @@ namespace UnityEngine
             get => par == null ? lr : par.rotation * lr;
             set => lr = (par == null ? value : Quaternion.Inverse(par.rotation) * value).Normalized();
         }
-        public Vector3 lossyScale => par == null ? ls : Vector3.Scale(par.lossyScale, ls);
+        internal Vector3 lossyScale => par == null ? ls : Vector3.Scale(par.lossyScale, ls);
         public Vector3 eulerAngles { get => rotation.eulerAngles; set => rotation = Quaternion.Euler(value); }
 
         public Vector3 forward => rotation * Vector3.forward;
         public Vector3 right => rotation * Vector3.right;
         public Vector3 up => rotation * Vector3.up;
         public Vector3 TransformDirection(Vector3 d) => rotation * d;
-        public Vector3 TransformPoint(Vector3 p) => localToWorldMatrix.MultiplyPoint(p);
 
         public void Rotate(Vector3 axis, float angle) => Rotate(axis, angle, Space.Self);
         public void Rotate(Vector3 axis, float angle, Space relativeTo)

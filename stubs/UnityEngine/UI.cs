@@ -10,11 +10,10 @@ namespace UnityEngine.EventSystems
     public class EventSystem : UIBehaviour
     {
         static EventSystem system;
-        internal static bool pointerOverUI;
         internal GameObject selected;
         public static EventSystem current => system ??= new EventSystem();
-        /// <summary>Set by the host: whether the pointer is over a UI control.</summary>
-        public bool IsPointerOverGameObject() => pointerOverUI;
+        /// <summary>The host's typed input never points at a control: it reaches controls with send.</summary>
+        public bool IsPointerOverGameObject() => false;
     }
 }
 
