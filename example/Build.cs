@@ -21,14 +21,7 @@ static class Build
         Transform t = parent;
         foreach (string part in path.Split('/'))
         {
-            Transform next = t.Find(part);
-            if (next == null)
-            {
-                next = Obj(part, t).transform;
-                next.gameObject.AddComponent<RectTransform>();
-                next = next.gameObject.transform;
-            }
-            t = next;
+            t = t.Find(part) ?? Obj(part, t).AddComponent<RectTransform>();
         }
         t.gameObject.SetActive(active);
         return t.gameObject;

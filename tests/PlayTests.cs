@@ -118,7 +118,7 @@ public class PlayRuleTests : EngineTest
         Assert.True(Body.velocity.z > 1);
         Assert.Equal(v.x, Body.velocity.x, 3);
         Run("send gui/game/joy_area/joy TouchTexture");
-        Host.Touches(new Touch { phase = TouchPhase.Began, position = new Vector2(250, 200) });
+        Input.touchList = new[] { new Touch { phase = TouchPhase.Began, position = new Vector2(250, 200) } };
         Run("wait 0.1");
         Assert.Equal(0.5f, Get<joy>("gui/game/joy_area/joy").axies.x, 3);
     }
@@ -142,7 +142,7 @@ public class PlayRuleTests : EngineTest
         At("ball").transform.position = new Vector3(5, 0.5f, 5);
         Run("wait 1");
         Assert.True(Vector3.Distance(new Vector3(5, 0.5f, 5), Cam.transform.position) < 0.01f);
-        Host.platform = RuntimePlatform.Android;
+        Application.platform = RuntimePlatform.Android;
         Run("send gui/arrows UpDown\nwait 0.5\nsend gui/arrows UpUp");
         Assert.True(Body.velocity.magnitude > 1);
     }

@@ -28,14 +28,12 @@ namespace UnityEngine
 
         public static void AddShader(string name) => Shader.known.Add(name);
 
-        internal static RuntimePlatform platform { set => Application.platform = value; }
         public static bool quitting => Application.quitting;
 
         public static void Press(KeyCode key) => Input.Press(key);
         public static void Release(KeyCode key) => Input.Release(key);
         public static void Mouse(Vector3 position) => Input.mouse = position;
         public static void Axis(string name, float value) => Input.axes[name] = value;
-        internal static void Touches(params Touch[] touches) => Input.touchList = touches;
 
         /// <summary>Runs one frame of Time.deltaTime (1/60 s).</summary>
         public static void Step() => Engine.Frame();
