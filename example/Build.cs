@@ -50,11 +50,11 @@ static class Build
     }
 
     /// <summary>A visible solid: renderer, cube mesh and box collider.</summary>
-    public static GameObject Solid(GameObject g, Vector3? size = null, bool trigger = false)
+    public static GameObject Solid(GameObject g, Vector3? size = null)
     {
         g.Add<MeshFilter>(f => f.sharedMesh = Cube());
         g.Add<MeshRenderer>(r => r.sharedMaterial = Mat(g.name));
-        g.Add<BoxCollider>(c => { c.size = size ?? Vector3.one; c.isTrigger = trigger; });
+        g.Add<BoxCollider>(c => c.size = size ?? Vector3.one);
         return g;
     }
 

@@ -1,5 +1,5 @@
 // Stand-in for Unity's serialization as Instantiate and AddComponent use it: the serialized fields
-// (public or [SerializeField], not [NonSerialized]) get Unity's defaults and are deep-copied, with
+// (public ones, not [NonSerialized]) get Unity's defaults and are deep-copied, with
 // references into the copied hierarchy pointing at the copies.
 using System;
 using System.Collections;
@@ -14,7 +14,7 @@ namespace UnityEngine
         static readonly Dictionary<Type, FieldInfo[]> cache = new Dictionary<Type, FieldInfo[]>();
         static readonly Assembly engine = typeof(Object).Assembly;
 
-        /// <summary>The fields a copy carries: every field of the stand-in's own types, the serialized ones of the game's.</summary>
+        /// <summary>The fields a copy carries: every field of the stand-in's own types, the public serialized ones of the game's.</summary>
         internal static FieldInfo[] Fields(Type type)
         {
             if (cache.TryGetValue(type, out FieldInfo[] found)) return found;
@@ -23,7 +23,7 @@ namespace UnityEngine
                 foreach (FieldInfo f in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
                 {
                     if (f.IsNotSerialized) continue;
-                    if (t.Assembly == engine || ((f.IsPublic || f.IsDefined(typeof(SerializeField))) && !f.IsInitOnly && Serializable(f.FieldType)))
+                    if (t.Assembly == engine || (f.IsPublic && !f.IsInitOnly && Serializable(f.FieldType)))
                         list.Add(f);
                 }
             return cache[type] = list.ToArray();

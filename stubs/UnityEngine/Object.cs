@@ -10,9 +10,6 @@ namespace UnityEngine
     public enum HideFlags { None = 0, DontSave = 52 }
     public enum SendMessageOptions { RequireReceiver, DontRequireReceiver }
 
-    [AttributeUsage(AttributeTargets.Field)]
-    public class SerializeField : Attribute { }
-
     public class Object
     {
         [NonSerialized] internal readonly int id = ++nextId;
