@@ -141,7 +141,7 @@ static class Prefabs
                 break;
             case "trampoline":
                 Solid(g, new Vector3(2, 0.2f, 2));
-                g.Add<AudioSource>();
+                g.Add<AudioSource>(a => a.clip = Clip("boing"));
                 g.Add<trampline>();
                 Info(g, 1, true, true);
                 break;

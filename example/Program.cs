@@ -35,7 +35,7 @@ public static class Player
 
     static float F(string s) => float.Parse(s, CultureInfo.InvariantCulture);
 
-    /// <summary>Runs one command: wait, send, set, key, hold, release, mouse, click, axis, show or quit.</summary>
+    /// <summary>Runs one command: wait, send, set, key, hold, release, mouse, click, axis, touch, show or quit.</summary>
     public static void Run(string line)
     {
         string[] w = line.Trim().Split(' ', StringSplitOptions.RemoveEmptyEntries);
@@ -55,6 +55,11 @@ public static class Player
                 Host.Press(b); Host.Step(); Host.Release(b); Host.Step();
                 break;
             case "axis": Host.Axis(string.Join(" ", w.Skip(1).Take(w.Length - 2)), F(w[^1])); Host.Step(); break;
+            case "touch":
+                TouchPhase phase = w[1] == "down" ? TouchPhase.Began : w[1] == "move" ? TouchPhase.Moved : TouchPhase.Ended;
+                Host.Touch(phase, w.Length > 3 ? new Vector2(F(w[2]), F(w[3])) : Vector2.zero);
+                Host.Step();
+                break;
             case "show": Show(Find(w[1]).transform, ""); break;
             case "quit": Application.Quit(); break;
             default: Console.WriteLine("unknown command: " + line); break;
@@ -101,7 +106,8 @@ public static class Player
         if (g.GetComponent<InputField>() is InputField input) input.text = v;
     }
 
-    /// <summary>Prints the subtree: names, active flags and the values of the UI controls.</summary>
+    /// <summary>Prints the subtree: names, active flags and the values of the UI controls; for other objects their
+    /// pose, renderer and playing sound.</summary>
     static void Show(Transform t, string indent)
     {
         GameObject g = t.gameObject;
@@ -112,6 +118,14 @@ public static class Player
         if (g.GetComponent<Slider>() is Slider slider) line += " Slider=" + slider.value.ToString(CultureInfo.InvariantCulture);
         if (g.GetComponent<Dropdown>() is Dropdown drop) line += " Dropdown=" + drop.value + (drop.options.Count > drop.value && drop.value >= 0 ? " (" + drop.options[drop.value].text + ")" : "");
         if (g.GetComponent<Image>() is Image image) line += " Image" + (image.color != Color.white ? "=" + image.color : "") + (image.sprite != null ? " (sprite)" : "");
+        if (!(t is RectTransform))
+        {
+            line += " position=" + t.position + " rotation=" + t.eulerAngles;
+            if (g.GetComponent<Renderer>() is Renderer r)
+                line += " renderer=" + (r.enabled ? "on" : "off") + (r.sharedMaterial != null ? " material=" + r.sharedMaterial.name + " " + r.sharedMaterial.color : "");
+            if (g.GetComponent<AudioSource>() is AudioSource a && (a.isPlaying || Host.OneShot(a) != null))
+                line += " playing=" + (a.isPlaying ? a.clip : Host.OneShot(a)).name;
+        }
         Console.WriteLine(line);
         foreach (Transform c in t) Show(c, indent + "  ");
     }

@@ -283,7 +283,7 @@ static class Scenes
         ((RectTransform)area.transform).sizeDelta = new Vector2(400, 400);
         Ui<Image>(t, "game/joy_area/joy/circle");
         Ui<Image>(t, "game/joy_area/joy/dot");
-        area.transform.Find("joy").gameObject.Add<joy>(j => j.max_range = 100);
+        area.transform.Find("joy").gameObject.Add<joy>(j => { j.max_range = 100; j.interactive = true; });
         Ui<Button>(t, "pause/Panel/resume");
         Ui(t, "pause", false);
         Ui<Button>(t, "win/panel/next_level");

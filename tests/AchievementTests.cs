@@ -64,7 +64,9 @@ public class AchievementTests : EngineTest
         PlayerPrefs.SetInt("CurLevel", 2);
         Boot();
         const string level2 = "send gui OpenLevelsGUI\nsend gui/levels/panel/scroll/buttons/#1 Click\nwait 3.1";
-        Run(level2 + "\nwait 5.2\nhold W\nwait 1.5\nrelease W\nquit");
+        Run(level2 + "\nwait 5.2");
+        RollForward(1.5f);
+        Run("quit");
         Assert.Equal(Achievements.cat_sound, Get<AudioSource>("achievements").lastOneShot);
         Host.Reset();
         Boot();

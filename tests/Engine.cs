@@ -26,6 +26,14 @@ public abstract class EngineTest : IDisposable
     /// <summary>Runs typed-input commands of the example player, one a line.</summary>
     protected void Run(string lines) { foreach (string l in lines.Split('\n')) Player.Run(l); }
 
+    /// <summary>Rolls the ball forward for that long: key W on the desktop, the on-screen up arrow on Android.</summary>
+    protected void RollForward(float seconds) =>
+#if UNITY_ANDROID
+        Run($"send gui/game/arrows UpDown\nwait {seconds}\nsend gui/game/arrows UpUp\nwait 0.02");
+#else
+        Run($"hold W\nwait {seconds}\nrelease W");
+#endif
+
     protected static GameObject At(string path) => Player.Find(path);
     protected static T Get<T>(string path) where T : Component => Player.Find(path).GetComponent<T>();
 

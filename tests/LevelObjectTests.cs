@@ -7,10 +7,6 @@ public class LevelObjectTests : EditorTest
 {
     Transform Ball => At("ball").transform;
 
-    /// <summary>What the physics engine would report: other hits g near its top corner at that speed.</summary>
-    static void Hit(GameObject g, Collider other, float speed) =>
-        g.SendMessage("OnCollisionEnter", new Collision(Vector3.up * speed, new ContactPoint(g.transform.position + Vector3.one * 0.45f, other)));
-
     [Fact]
     public void PlainSwitchTogglesPerBodyTriggeredHoldsWhileOccupiedAndDoorOpensOnlyUnpaused()
     {
@@ -135,11 +131,16 @@ public class LevelObjectTests : EditorTest
         Run("wait 4.5");
         Assert.Equal("sphere(Clone)", Assert.Single(At("root").transform.Cast<Transform>(), t => t.name.EndsWith("(Clone)")).name);
 
-        Hit(tramp, Ball.GetComponent<Collider>(), 3);
-        Assert.Equal(10, Body(Ball.gameObject).velocity.y, 3);
+        Ball.position = tramp.transform.position + Vector3.up * 0.5f;
+        Body(Ball.gameObject).velocity = Vector3.up * -3;
+        Run("wait 0.05");
+        Assert.Equal(7, Body(Ball.gameObject).velocity.y, 3);
+        Assert.True(tramp.GetComponent<AudioSource>().isPlaying);
         Assert.NotNull(Ball.GetComponent<AudioSource>().lastOneShot);
         Vector3[] shape = metal.GetComponent<MeshFilter>().mesh.vertices;
-        Hit(metal, Ball.GetComponent<Collider>(), 8);
+        Ball.position = metal.transform.position + Vector3.one * 0.95f;
+        Body(Ball.gameObject).velocity = Vector3.one * -5;
+        Run("wait 0.02");
         Assert.NotEqual(shape, metal.GetComponent<MeshFilter>().mesh.vertices);
         Assert.NotNull(metal.GetComponent<AudioSource>().lastOneShot);
         Ball.position = cat.transform.position;

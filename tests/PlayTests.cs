@@ -27,7 +27,7 @@ public class PlayTests : EngineTest
     public void RollingForwardReachesTheFinishWinsAndOpensTheNextLevel()
     {
         Play(1);
-        Run("hold W\nwait 2.5\nrelease W");
+        RollForward(2.5f);
         Assert.True(Body.isKinematic);
         Assert.Equal("move_player", At("finish").GetComponent<finish_trigger>().state);
         Run("wait 9");
@@ -46,7 +46,7 @@ public class PlayTests : EngineTest
         Assert.Single(UnityEngine.Object.FindObjectsOfType<LineRenderer>());
         Run("release I\nwait 0.1");
         Assert.Empty(UnityEngine.Object.FindObjectsOfType<LineRenderer>());
-        Run("hold UpArrow\nwait 0.5\nrelease UpArrow");
+        RollForward(0.5f);
         Vector3 v = Body.velocity;
         Assert.True(v.z < -1 && v.x == 0);
         Run("key Escape");
@@ -63,7 +63,7 @@ public class PlayTests : EngineTest
     public void FallingAfterACheckpointReturnsThereAndBackReloadAndExitWork()
     {
         Play(3);
-        Run("hold W\nwait 1.5\nrelease W");
+        RollForward(1.5f);
         Transform hologram = Placed<check_point_trigger>().transform.Find("hologram");
         Assert.True(hologram.gameObject.activeSelf);
         Ball.position = At("death_trigger").transform.position;
@@ -106,8 +106,9 @@ public class PlayRuleTests : EngineTest
         Assert.Equal("main_menu", UnityEngine.SceneManagement.SceneManager.GetActiveScene().name);
     }
 
+#if !UNITY_ANDROID
     [Fact]
-    public void BoundKeysRollTheBallRelativeToTheCameraAndStopOnRelease()
+    public void BoundKeysRollTheBallRelativeToTheCameraAndStopOnReleaseAndTheMouseDrivesJoy()
     {
         Open($"{data}/levels/1/1.lev", 1);
         Run("hold D\nwait 0.5");
@@ -117,14 +118,53 @@ public class PlayRuleTests : EngineTest
         Run("hold DownArrow\nwait 0.5\nrelease DownArrow\nwait 0.5");
         Assert.True(Body.velocity.z > 1);
         Assert.Equal(v.x, Body.velocity.x, 3);
-        Run("send gui/game/joy_area/joy TouchTexture");
-        Input.touchList = new[] { new Touch { phase = TouchPhase.Began, position = new Vector2(250, 200) } };
-        Run("wait 0.1");
+        Assert.False(At("gui/game/joy_area/joy/dot").activeSelf);
+        Run("mouse 200 200\nhold Mouse0\nmouse 250 200");
+        Assert.True(At("gui/game/joy_area/joy/circle").activeSelf && At("gui/game/joy_area/joy/dot").activeSelf);
         Assert.Equal(0.5f, Get<joy>("gui/game/joy_area/joy").axies.x, 3);
+        Run("release Mouse0");
+        Assert.False(At("gui/game/joy_area/joy/dot").activeSelf);
+    }
+#else
+    [Fact]
+    public void OnScreenArrowsRollTheBallAndFingersDriveJoyAndTheCamera()
+    {
+        Open($"{data}/levels/1/1.lev", 1);
+        Run("hold W\nwait 0.5\nrelease W");
+        Assert.Equal(Vector3.zero, Body.velocity);
+        Run("send gui/game/arrows UpDown\nwait 0.5\nsend gui/game/arrows UpUp");
+        Assert.True(Body.velocity.z < -1);
+        Run("touch down 200 200\ntouch move 250 200");
+        Assert.True(At("gui/game/joy_area/joy/circle").activeSelf && At("gui/game/joy_area/joy/dot").activeSelf);
+        Assert.Equal(0.5f, Get<joy>("gui/game/joy_area/joy").axies.x, 3);
+        Run("touch up");
+        Assert.False(At("gui/game/joy_area/joy/dot").activeSelf);
+        float turned = Cam.angle.y;
+        Run("touch down 800 400\ntouch move 900 400\ntouch up");
+        Assert.True(Cam.angle.y > turned + 10);
+    }
+#endif
+
+    [Fact]
+    public void SpeedIsCappedAndTheRollSoundPlaysOnlyWhileTheBallTouchesSomething()
+    {
+        Open($"{data}/levels/1/1.lev", 1);
+        AudioSource roll = Get<AudioSource>("ball/roll_audio");
+        At("ball").transform.position = At("root/#0").transform.position + Vector3.up;
+        Body.velocity = new Vector3(0, 0, -15);
+        Run("wait 0.07");
+        Assert.Equal(10, Body.velocity.magnitude, 3);
+        Assert.True(roll.isPlaying);
+        At("ball").transform.position = new Vector3(20, 0.5f, 0);
+        Run("wait 0.05");
+        Assert.False(roll.isPlaying);
+        Body.velocity = new Vector3(0, 0, -15);
+        Run("wait 0.1");
+        Assert.Equal(15, Body.velocity.magnitude, 3);
     }
 
     [Fact]
-    public void CameraTurnsAndZoomsWithinLimitsFollowsInPlayAndOnScreenControlsWork()
+    public void CameraTurnsAndZoomsWithinLimitsAndFollowsInPlay()
     {
         Boot();
         Run("send gui LoadEditor\nwait 3.5\nhold Mouse1\naxis Mouse X 2\nwait 0.5\naxis Mouse Y 100\naxis Mouse X 0\nrelease Mouse1\naxis Mouse Y 0");
@@ -142,8 +182,5 @@ public class PlayRuleTests : EngineTest
         At("ball").transform.position = new Vector3(5, 0.5f, 5);
         Run("wait 1");
         Assert.True(Vector3.Distance(new Vector3(5, 0.5f, 5), Cam.transform.position) < 0.01f);
-        Application.platform = RuntimePlatform.Android;
-        Run("send gui/arrows UpDown\nwait 0.5\nsend gui/arrows UpUp");
-        Assert.True(Body.velocity.magnitude > 1);
     }
 }

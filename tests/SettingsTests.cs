@@ -57,8 +57,10 @@ public class SettingsTests : EngineTest
         Run("send settings_manager CloseSettings");
         PlayLevel1();
         Assert.Equal(KeyCode.Q, Get<ball_control>("ball").move_fwd);
+#if !UNITY_ANDROID
         Run("hold Q\nwait 0.5\nrelease Q");
         Assert.True(Body.velocity.z < -1);
+#endif
     }
 
     [Fact]

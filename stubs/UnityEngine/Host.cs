@@ -34,6 +34,11 @@ namespace UnityEngine
         public static void Release(KeyCode key) => Input.Release(key);
         public static void Mouse(Vector3 position) => Input.mouse = position;
         public static void Axis(string name, float value) => Input.axes[name] = value;
+        /// <summary>A finger for the coming frame: Began, Moved or Ended (lifted where it is).</summary>
+        public static void Touch(TouchPhase phase, Vector2 position) => Input.Finger(phase, position);
+
+        /// <summary>The one-shot clip that source still plays, if any.</summary>
+        public static AudioClip OneShot(AudioSource source) => Time.now < source.oneShotEnd ? source.lastOneShot : null;
 
         /// <summary>Runs one frame of Time.deltaTime (1/60 s).</summary>
         public static void Step() => Engine.Frame();
@@ -59,7 +64,6 @@ namespace UnityEngine
             Time.step = 1f / 60f;
             Screen.SetResolution(1280, 720, true);
             Application.quitting = false;
-            Application.platform = RuntimePlatform.LinuxPlayer;
         }
     }
 }

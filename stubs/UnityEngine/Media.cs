@@ -19,6 +19,7 @@ namespace UnityEngine
         public float pitch = 1f;
         [System.NonSerialized] internal float played;
         [System.NonSerialized] internal AudioClip lastOneShot;
+        [System.NonSerialized] internal double oneShotEnd;
         public bool isPlaying { get; private set; }
 
         public void Play()
@@ -32,7 +33,9 @@ namespace UnityEngine
         public void PlayOneShot(AudioClip c) => PlayOneShot(c, 1f);
         public void PlayOneShot(AudioClip c, float volumeScale)
         {
-            if (isActiveAndEnabled) lastOneShot = c;
+            if (!isActiveAndEnabled) return;
+            lastOneShot = c;
+            oneShotEnd = Time.now + (c?.length ?? 0);
         }
 
         void ITicking.Tick(float dt)

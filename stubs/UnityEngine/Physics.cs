@@ -1,7 +1,6 @@
 // Stand-in for Unity's physics, plain: colliders with world bounds, raycasts against those bounds,
-// rigidbodies that move by their velocity each fixed step (no gravity, no contact solving), and
-// trigger enter/exit messages. Collisions are not simulated: the host or a test builds a Collision
-// and sends OnCollisionEnter / Stay / Exit itself.
+// rigidbodies that move by their velocity each fixed step (no gravity, no contact solving), trigger
+// enter/exit messages, and collision enter/stay/exit messages between overlapping solid colliders.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -113,7 +112,7 @@ namespace UnityEngine
         public Collider otherCollider { get; }
     }
 
-    /// <summary>Built by the host or a test, as the physics engine would report a contact.</summary>
+    /// <summary>What the physics step reports to one of two touching colliders.</summary>
     public class Collision
     {
         internal Collision(Vector3 relativeVelocity, params ContactPoint[] contacts)
@@ -128,9 +127,9 @@ namespace UnityEngine
     public static class Physics
     {
         const int DefaultRaycastLayers = ~(1 << 2);
-        static HashSet<(Collider, Collider)> touching = new HashSet<(Collider, Collider)>();
+        static HashSet<(Collider, Collider)> touching = new HashSet<(Collider, Collider)>(), colliding = new HashSet<(Collider, Collider)>();
 
-        internal static void Reset() => touching.Clear();
+        internal static void Reset() { touching.Clear(); colliding.Clear(); }
 
         static IEnumerable<Collider> Colliders() => Engine.components.OfType<Collider>().Where(c => c.Works).ToList();
 
@@ -173,6 +172,34 @@ namespace UnityEngine
             foreach (var (t, o) in touching.Where(p => !now.Contains(p)).ToList())
                 if (t.Works && o.Works) Pair(t, o, "OnTriggerExit");
             touching = now;
+
+            var solid = all.Where(c => !c.isTrigger).ToList();
+            now = new HashSet<(Collider, Collider)>();
+            foreach (Collider a in solid)
+                foreach (Collider b in solid)
+                {
+                    Rigidbody ra = a.attachedRigidbody, rb = b.attachedRigidbody;
+                    if (a.id >= b.id || ra == rb || !Moving(ra) && !Moving(rb)) continue;
+                    if (a.bounds.Intersects(b.bounds)) now.Add((a, b));
+                }
+            foreach (var (a, b) in now) Collide(a, b, colliding.Contains((a, b)) ? "OnCollisionStay" : "OnCollisionEnter");
+            foreach (var (a, b) in colliding.Where(p => !now.Contains(p)).ToList())
+                if (a.Works && b.Works) Collide(a, b, "OnCollisionExit");
+            colliding = now;
+        }
+
+        static bool Moving(Rigidbody r) => r != null && !r.isKinematic;
+
+        static Vector3 Velocity(Collider c) => c.attachedRigidbody?.velocity ?? Vector3.zero;
+
+        /// <summary>Each side gets the other's velocity relative to its own and one contact at the middle of the overlap.</summary>
+        static void Collide(Collider a, Collider b, string message)
+        {
+            Bounds ba = a.bounds, bb = b.bounds;
+            Vector3 point = Vector3.zero;
+            for (int i = 0; i < 3; i++) point[i] = (Math.Max(ba.min[i], bb.min[i]) + Math.Min(ba.max[i], bb.max[i])) / 2;
+            if (a.Works && b.Works) a.gameObject.SendMessage(message, new Collision(Velocity(b) - Velocity(a), new ContactPoint(point, b)), SendMessageOptions.DontRequireReceiver);
+            if (a.Works && b.Works) b.gameObject.SendMessage(message, new Collision(Velocity(a) - Velocity(b), new ContactPoint(point, a)), SendMessageOptions.DontRequireReceiver);
         }
 
         static void Pair(Collider t, Collider o, string message)

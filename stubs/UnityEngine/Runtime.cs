@@ -36,10 +36,10 @@ namespace UnityEngine
 
     public struct Touch
     {
-        public int fingerId { get; set; }
-        public Vector2 position { get; set; }
-        public Vector2 deltaPosition { get; set; }
-        public TouchPhase phase { get; set; }
+        public int fingerId { get; internal set; }
+        public Vector2 position { get; internal set; }
+        public Vector2 deltaPosition { get; internal set; }
+        public TouchPhase phase { get; internal set; }
     }
 
     public static class Input
@@ -57,7 +57,20 @@ namespace UnityEngine
 
         internal static void Press(KeyCode k) { if (held.Add(k)) down.Add(k); }
         internal static void Release(KeyCode k) { if (held.Remove(k)) up.Add(k); }
-        internal static void EndFrame() { down.Clear(); up.Clear(); }
+        internal static void EndFrame()
+        {
+            down.Clear(); up.Clear();
+            touchList = touchList.Where(t => t.phase != TouchPhase.Ended)
+                .Select(t => new Touch { fingerId = t.fingerId, position = t.position, phase = TouchPhase.Stationary }).ToArray();
+        }
+
+        /// <summary>One finger (id 0): Began puts it down, Moved moves it, Ended lifts it where it is.</summary>
+        internal static void Finger(TouchPhase phase, Vector2 position)
+        {
+            Vector2 last = touchList.Length > 0 ? touchList[0].position : position;
+            if (phase == TouchPhase.Ended) position = last;
+            touchList = new[] { new Touch { phase = phase, position = position, deltaPosition = position - last } };
+        }
 
         static KeyCode Named(string name) =>
             name == "up" ? KeyCode.UpArrow : name == "down" ? KeyCode.DownArrow : name == "left" ? KeyCode.LeftArrow
@@ -102,7 +115,7 @@ namespace UnityEngine
         }
     }
 
-    public enum RuntimePlatform { WindowsEditor = 7, WindowsPlayer = 2, LinuxPlayer = 13, Android = 11 }
+    public enum RuntimePlatform { WindowsEditor = 7, WindowsPlayer = 2, Android = 11 }
     public enum SystemLanguage { English = 10, Russian = 30 }
 
     public static class Application
@@ -118,7 +131,12 @@ namespace UnityEngine
                 return p;
             }
         }
-        public static RuntimePlatform platform { get; internal set; } = RuntimePlatform.LinuxPlayer;
+        /// <summary>The platform of this build: Android with UNITY_ANDROID, else the game's desktop (Windows) player.</summary>
+#if UNITY_ANDROID
+        public static RuntimePlatform platform => RuntimePlatform.Android;
+#else
+        public static RuntimePlatform platform => RuntimePlatform.WindowsPlayer;
+#endif
         public static SystemLanguage systemLanguage =>
             CultureInfo.CurrentUICulture.TwoLetterISOLanguageName == "ru" ? SystemLanguage.Russian : SystemLanguage.English;
         internal static bool quitting;
