@@ -84,7 +84,7 @@ static class Prefabs
                 Solid(g, new Vector3(1, 0.2f, 1));
                 Trigger(g, new Vector3(1, 1, 1), new Vector3(0, 0.5f, 0));
                 g.Add<AudioSource>();
-                if (n == "switch_triggered") Solid(Obj("trigger_light", g.transform, pos: new Vector3(0, 0.2f, 0)), new Vector3(0.2f, 0.2f, 0.2f));
+                Solid(Obj("trigger_light", g.transform, pos: new Vector3(0, 0.2f, 0)), new Vector3(0.2f, 0.2f, 0.2f));
                 g.Add<button>(b =>
                 {
                     b.triggered = n == "switch_triggered";

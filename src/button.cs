@@ -24,7 +24,8 @@ public class SwitchObject
 public class button : MonoBehaviour {
 
 	/// <summary>
-	/// Selects hold mode, which also needs a child named trigger_light when materials change.
+	/// Selects hold mode. It may be set after Awake, so every switch whose materials change needs a
+	/// child named trigger_light.
 	/// </summary>
 	public bool triggered;
 	public bool is_on;
@@ -61,8 +62,7 @@ public class button : MonoBehaviour {
 		aud = GetComponent<AudioSource> ();
 		if (need_change_materials) {
 			self_rend = GetComponent<MeshRenderer> ();
-			if (triggered)
-				trigger_light_rend = transform.Find ("trigger_light").GetComponent<MeshRenderer> ();
+			trigger_light_rend = transform.Find ("trigger_light").GetComponent<MeshRenderer> ();
 		}
 		FindTrigger ();
 	}

@@ -821,6 +821,10 @@ public class constructor : MonoBehaviour {
     }
 
     public static void RemoveAll() {
+        undo_redo history = FindObjectOfType<undo_redo>();
+        if(history != null) {
+            history.ClearUndoRendo();
+        }
         Transform curl_switch_but_root = GameObject.FindGameObjectWithTag( "GUI" ).transform.Find( "editor/main/switch_edit_buttons" );
         GameObject root = GameObject.FindGameObjectWithTag( "root" );
         obj_info[] obj_infos = root.GetComponentsInChildren<obj_info>();

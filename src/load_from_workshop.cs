@@ -42,6 +42,7 @@ public class load_from_workshop : MonoBehaviour
 		{
 			ItemDowloaded(wi);
 		}
+		OnSubUnsib(wi.subscribled ? 1 : 0);
 		name_text.text = wi.title;
 		file_folder = wi.folder;
 		info_url = wi.info_url;

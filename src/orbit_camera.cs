@@ -176,8 +176,8 @@ public class orbit_camera : MonoBehaviour {
         angle.x += game_pad_input_vector.y * speed_rot;
         angle.y += game_pad_input_vector.x * speed_rot;
 
-        if (jm.GetButton(jm.zoom_in)) { dist.z -= 1; }
-        if (jm.GetButton(jm.zoom_out)) { dist.z += 1; }
+        if (jm.GetButton(jm.zoom_in)) { dist.z -= zoom_speed * Time.deltaTime; }
+        if (jm.GetButton(jm.zoom_out)) { dist.z += zoom_speed * Time.deltaTime; }
     }
 
     void TouchInput(){

@@ -308,12 +308,16 @@ public class undo_redo : MonoBehaviour
 
 
     /// <summary>
-    /// With an empty list and step 0, both directions of UndoRendo do nothing.
+    /// With an empty list and step 0, both directions of UndoRendo do nothing, and constructor hides
+    /// both undo buttons.
     /// </summary>
     public void ClearUndoRendo()
     {
         undo_rendo.Clear();
         undo_rendo_step = 0;
+
+        list_count = undo_rendo.Count;
+        cons.SendMessage("CheckUndoButtons", SendMessageOptions.DontRequireReceiver);
     }
 }
 

@@ -195,6 +195,7 @@ public class EditorPlayAndRuleTests : EditorTest
         GameObject check = PlaceAt("static", 4, new Vector3(3, 0.5f, -5));
         GameObject box = PlaceAt("cubes", 0, new Vector3(3, 0.5f, -3));
         Link(0, false, door);
+        Run("send gui/editor/main/switch_edit_buttons/#0 EditThisButton\nsend gui SwitchIsSwitchOrTrigger true\nsend gui ApplyEditSwitch");
         Transform ball = At("ball").transform, death = At("death_trigger").transform;
 
         Run("send gui TestGame");
@@ -208,6 +209,7 @@ public class EditorPlayAndRuleTests : EditorTest
         ball.position = check.transform.position;
         Run("wait 0.1");
         Assert.True(check.transform.Find("hologram").gameObject.activeSelf);
+        Assert.False(sw.GetComponent<button>().is_on || door.GetComponent<door>().is_on);
         ball.position = death.position;
         Run("wait 0.1");
         Assert.Equal(check.transform.Find("hologram").position, ball.position);
@@ -254,6 +256,11 @@ public class EditorPlayAndRuleTests : EditorTest
         Assert.Equal(new[] { UndoRedoTupe.create, UndoRedoTupe.move }, History.undo_rendo.Select(u => u.action));
         Assert.Equal(2, History.undo_rendo_step);
         Assert.False(Shown("gui/editor/controls/panel/panel_undo/redo"));
+
+        Run("send gui RemoveCurLevel\nsend gui YesRemoveAllLevel\nwait 0.1");
+        Assert.False(Shown("gui/editor/controls/panel/panel_undo/undo") || Shown("gui/editor/controls/panel/panel_undo/redo"));
+        Run("hold LeftControl\nkey Z\nrelease LeftControl");
+        Assert.Empty(History.undo_rendo);
     }
 
     [Fact]

@@ -74,9 +74,13 @@ public class SettingsTests : EngineTest
         Run("key Escape\naxis Right Stick Y 1\nwait 0.5\naxis Right Stick Y 0");
         Assert.True(Body.velocity.z < -1);
         float y = Cam.angle.y, d = Cam.dist.z;
-        Run("axis DPad X 1\naxis DPad X 0\nhold JoystickButton5\nrelease JoystickButton5");
+        Run("axis DPad X 1\naxis DPad X 0");
         Assert.Equal(y + Cam.speed_rot, Cam.angle.y);
-        Assert.Equal(d - 1, Cam.dist.z);
+        Run("send settings_manager SetZoomSpeed 1\nhold JoystickButton5\nwait 0.3\nrelease JoystickButton5");
+        float slow = d - Cam.dist.z;
+        d = Cam.dist.z;
+        Run("send settings_manager SetZoomSpeed 10\nhold JoystickButton5\nwait 0.3\nrelease JoystickButton5");
+        Assert.Equal(10 * slow, d - Cam.dist.z, 3);
     }
 
     [Fact]

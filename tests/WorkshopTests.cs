@@ -56,6 +56,8 @@ public class WorkshopTests : EditorTest
         Run("wait 0.1");
         Assert.True(Shown(List + "/#0/unsubscrible") && !Shown(List + "/#0/subscrible") && !Shown("gui/levels/downlod_from_workshop_shade"));
         Assert.Equal(new[] { Store.User }, Store.List()[0].subscribers);
+        Run("send gui OpenWorkshopLevels\nwait 0.1");
+        Assert.True(Shown(List + "/#0/unsubscrible") && !Shown(List + "/#0/subscrible"));
         Run($"send {List}/#0 SubUnsub -1\nwait 0.1");
         Assert.True(Shown(List + "/#0/subscrible") && Store.List()[0].subscribers.Count == 0);
         Run($"send {List}/#0 OpenInfoURL");
