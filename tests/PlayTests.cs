@@ -132,7 +132,7 @@ public class PlayRuleTests : EngineTest
         Open($"{data}/levels/1/1.lev", 1);
         Run("hold W\nwait 0.5\nrelease W");
         Assert.Equal(Vector3.zero, Body.velocity);
-        Run("send gui/game/arrows UpDown\nwait 0.5\nsend gui/game/arrows UpUp");
+        RollForward(0.5f);
         Assert.True(Body.velocity.z < -1);
         Run("touch down 200 200\ntouch move 250 200");
         Assert.True(At("gui/game/joy_area/joy/circle").activeSelf && At("gui/game/joy_area/joy/dot").activeSelf);

@@ -36,7 +36,7 @@ namespace UnityEngine
 
     public struct Touch
     {
-        public int fingerId { get; internal set; }
+        public int fingerId { get; }
         public Vector2 position { get; internal set; }
         public Vector2 deltaPosition { get; internal set; }
         public TouchPhase phase { get; internal set; }
@@ -61,7 +61,7 @@ namespace UnityEngine
         {
             down.Clear(); up.Clear();
             touchList = touchList.Where(t => t.phase != TouchPhase.Ended)
-                .Select(t => new Touch { fingerId = t.fingerId, position = t.position, phase = TouchPhase.Stationary }).ToArray();
+                .Select(t => new Touch { position = t.position, phase = TouchPhase.Stationary }).ToArray();
         }
 
         /// <summary>One finger (id 0): Began puts it down, Moved moves it, Ended lifts it where it is.</summary>
