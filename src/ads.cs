@@ -48,6 +48,7 @@ public class ads : MonoBehaviour {
 			void ADSClosed(System.Object sender, System.EventArgs args)
 			{
 #if UNITY_ANDROID
+				interstitial.Destroy ();
 				RequestADS ();
 #endif
 			}

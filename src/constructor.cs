@@ -793,7 +793,8 @@ public class constructor : MonoBehaviour {
         temp_undo = null;
 
 
-        if(root_obj.transform.childCount == 0) {
+        // o goes at the end of the frame, so it is still counted here.
+        if(root_obj.transform.childCount == 1) {
             temp_save_file_name = string.Empty;
             ClearWorkshopData();
         }
@@ -916,8 +917,9 @@ public class constructor : MonoBehaviour {
         Ray ray = main_cam.ScreenPointToRay( screen_pos );
         if(Physics.Raycast( ray, out hit, 1000,def_layer)) {
 
-            GameObject trans = hit.collider.GetComponentInParent<obj_info>().gameObject;
-            if(trans.CompareTag( "switchable" )) {
+            obj_info info_target = hit.collider.GetComponentInParent<obj_info>();
+            if(info_target != null && info_target.CompareTag( "switchable" )) {
+                GameObject trans = info_target.gameObject;
                 if(RemoveObjSwitch(trans)){
                     return;
                 }
@@ -1484,6 +1486,8 @@ public class constructor : MonoBehaviour {
 
         screenshot_camera.targetTexture = null;
         RenderTexture.active = null;
+        Destroy(render_t);
+        Destroy(t2d);
         level_end.SetActive(true);
         screenshot_camera.gameObject.SetActive(false);
     }
@@ -1674,14 +1678,16 @@ public class constructor : MonoBehaviour {
         if(File.Exists( file_name )) {
             LevelSaveNew load_obj = new LevelSaveNew();
             BinaryFormatter bf = new BinaryFormatter();
+            bf.Binder = new LevelSaveBinder();
             FileStream file = File.Open( file_name, FileMode.Open );
             try {
                 RemoveAll();
                 load_obj = (LevelSaveNew)bf.Deserialize( file );
             } catch(ArgumentNullException) {
 
+            } finally {
+                file.Close();
             }
-            file.Close();
 
             LoadWorkshopData(load_obj.workshop_data);
             LoadBall( load_obj.ball );

@@ -73,6 +73,7 @@ public class jet_engine : MonoBehaviour
                 }
                 else {
                     bodies.RemoveAt(i);
+                    i--;
                 }
             }
         }

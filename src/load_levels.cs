@@ -1,4 +1,6 @@
+using System;
 using System.Collections.Generic;
+using System.Runtime.Serialization;
 using System.Runtime.Serialization.Formatters.Binary;
 using UnityEngine;
 using UnityEngine.Networking;
@@ -121,6 +123,37 @@ public class SwitchInfo
     public string switchsble_id;
 
     public bool switchable_default;
+}
+
+/// <summary>
+/// Lets a level file name only the level's own types, whatever assembly version wrote them, and
+/// refuses any other type before it is built, since level files come from other players too.
+/// </summary>
+public class LevelSaveBinder : SerializationBinder
+{
+    static readonly Type[] level_types = {
+        typeof(LevelSaveNew), typeof(WorkshopData), typeof(LevelBallObject), typeof(LevelFinishObject),
+        typeof(LevelSimpleObject), typeof(LevelSwitchObject), typeof(SwitchInfo),
+        typeof(List<LevelSimpleObject>), typeof(List<LevelSwitchObject>), typeof(List<SwitchInfo>)
+    };
+
+    public override Type BindToType(string assemblyName, string typeName)
+    {
+        foreach (Type t in level_types)
+        {
+            if (WithoutAssemblies(t.FullName) == WithoutAssemblies(typeName))
+            {
+                return t;
+            }
+        }
+        throw new SerializationException("A level file can't hold " + typeName);
+    }
+
+    // "List`1[[LevelSimpleObject, Assembly-CSharp, Version=...]]" gives "List`1[[LevelSimpleObject]]".
+    static string WithoutAssemblies(string type_name)
+    {
+        return System.Text.RegularExpressions.Regex.Replace(type_name, @", [^\[\]]+", "");
+    }
 }
 
 public class SwitchLine

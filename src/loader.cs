@@ -95,7 +95,7 @@ public class loader : MonoBehaviour
 					floor.MovePosition(floor_pos + transform.TransformDirection(axis)* pos);
 				}
 
-				if(dir == 1)
+				else if(dir == 1)
 				{
 					pos += dir * speed * Time.deltaTime;
 					if(pos >= max)

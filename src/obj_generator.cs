@@ -52,6 +52,7 @@ public class obj_generator : MonoBehaviour
 	void GoToStartPos ()
 	{
 		game_on = false;
+		can_play = true;
 		parts.Stop();
 		RemoveCreatedObjects();
 	}

@@ -190,7 +190,7 @@ public class orbit_camera : MonoBehaviour {
                     (cam_area, Input.GetTouch(i).position))
                 {
                     angle.x += Input.GetTouch(i).deltaPosition.y * speed_rot * Time.deltaTime;
-                    angle.y += Input.GetTouch(i).deltaPosition.x * speed * Time.deltaTime;
+                    angle.y += Input.GetTouch(i).deltaPosition.x * speed_rot * Time.deltaTime;
                 }
             }
         }

@@ -14,9 +14,7 @@ public class phy_obj_hit_effect : MonoBehaviour {
 
    void OnCollisionEnter(Collision coll)
    {
-        foreach(ContactPoint p  in coll.contacts){
-            contacts += 1;
-        }
+        contacts += 1;
 
         float  rel_speed = coll.relativeVelocity.magnitude;
 

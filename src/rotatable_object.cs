@@ -26,6 +26,7 @@ public class rotatable_object : MonoBehaviour {
 
     void GoToStartPos(){
         is_on = false;
+        aud.Stop();
         rot_object.rotation = start_rot;
         angle = 0;
     }
@@ -52,6 +53,7 @@ public class rotatable_object : MonoBehaviour {
 
     void On(){
         is_on = true;
+        rot = rot_object.rotation;
         aud.Play();
     }
 	// Update is called once per frame

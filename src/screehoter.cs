@@ -6,7 +6,7 @@ public class screehoter : MonoBehaviour {
 	void Update () {
         if (Input.GetKeyDown(KeyCode.Q))
         {
-            ScreenCapture.CaptureScreenshot("screen" + Random.Range(1, 999).ToString() + ".png", 3);
+            ScreenCapture.CaptureScreenshot("screen" + System.DateTime.Now.ToString("yyyyMMdd_HHmmss_fff") + ".png", 3);
         }
 	}
 }

@@ -289,8 +289,8 @@ public class story_level : MonoBehaviour
 
     public void GoToNextLevel()
     {
-        // Reaching LevelsCount sends the player to the main menu. Otherwise only story levels load
-        // a next level, and the ad call below runs in every case.
+        // Reaching LevelsCount sends the player to the main menu, which shows its own ad. Otherwise
+        // only story levels load a next level, and the ad call below runs for both kinds.
         if (level_index != PlayerPrefs.GetInt("LevelsCount"))
         {
             if (is_story_level == 1)
@@ -307,6 +307,7 @@ public class story_level : MonoBehaviour
         else
         {
             EitToMainMenu();
+            return;
         }
 
         if (ad_man != null)

@@ -152,5 +152,8 @@ public class LevelObjectTests : EditorTest
         Assert.True(cat.GetComponent<MeshRenderer>().enabled);
         Assert.DoesNotContain(At("root").transform.Cast<Transform>(), t => t.name.EndsWith("(Clone)"));
         Assert.Equal(new Vector3(-8, 0.5f, -3), metal.transform.position);
+
+        Run("send gui TestGame\nwait 1\nsend gui StopTest\nwait 0.1\nsend gui TestGame\nwait 5.5");
+        Assert.Single(At("root").transform.Cast<Transform>(), t => t.name == "sphere(Clone)");
     }
 }

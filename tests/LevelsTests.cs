@@ -1,5 +1,9 @@
+using System.Collections.Generic;
 using System.IO;
 using System.Linq;
+using System.Reflection;
+using System.Runtime.Serialization;
+using System.Runtime.Serialization.Formatters.Binary;
 using UnityEngine;
 using UnityEngine.SceneManagement;
 using UnityEngine.UI;
@@ -51,6 +55,10 @@ public class LevelsTests : EditorTest
         Run("send gui SendLevelToWorkshop");
         Assert.Equal("My level", Get<InputField>("gui/editor/send_to_workshop/window/title_field").text);
         Assert.Equal("Doors and loaders", Get<InputField>("gui/editor/send_to_workshop/window/description_field").text);
+
+        string other = $"{data}/user_levels/mine/mine.lev";
+        using (FileStream f = File.Create(other)) new BinaryFormatter().Serialize(f, new List<string> { "not", "a", "level" });
+        Assert.IsType<SerializationException>(Assert.Throws<TargetInvocationException>(() => Call(Cons, "LoadLevel", other)).InnerException);
     }
 
     [Fact]

@@ -141,7 +141,7 @@ public class PlayRuleTests : EngineTest
         Assert.False(At("gui/game/joy_area/joy/dot").activeSelf);
         float turned = Cam.angle.y;
         Run("touch down 800 400\ntouch move 900 400\ntouch up");
-        Assert.True(Cam.angle.y > turned + 10);
+        Assert.Equal(100 * Cam.speed_rot / 60, Cam.angle.y - turned, 3);
     }
 #endif
 
@@ -161,6 +161,17 @@ public class PlayRuleTests : EngineTest
         Body.velocity = new Vector3(0, 0, -15);
         Run("wait 0.1");
         Assert.Equal(15, Body.velocity.magnitude, 3);
+
+        AudioSource hits = At("ball").GetComponent<AudioSource>();
+        Collider floor = At("root/#0").GetComponent<Collider>();
+        Collision twoPoints = new Collision(Vector3.up * 5, new ContactPoint(Vector3.zero, floor), new ContactPoint(Vector3.one, floor));
+        for (int i = 0; i < 2; i++)
+        {
+            hits.lastOneShot = null;
+            At("ball").SendMessage("OnCollisionEnter", twoPoints);
+            Assert.NotNull(hits.lastOneShot);
+            At("ball").SendMessage("OnCollisionExit", twoPoints);
+        }
     }
 
     [Fact]
