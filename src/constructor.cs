@@ -826,7 +826,7 @@ public class constructor : MonoBehaviour {
         if(history != null) {
             history.ClearUndoRendo();
         }
-        Transform curl_switch_but_root = GameObject.FindGameObjectWithTag( "GUI" ).transform.Find( "editor/main/switch_edit_buttons" );
+        Transform switch_buttons_root = GameObject.FindGameObjectWithTag( "GUI" ).transform.Find( "editor/main/switch_edit_buttons" );
         GameObject root = GameObject.FindGameObjectWithTag( "root" );
         obj_info[] obj_infos = root.GetComponentsInChildren<obj_info>();
         for(int i = 0;i < obj_infos.Length;i++) {
@@ -835,8 +835,8 @@ public class constructor : MonoBehaviour {
             }
         }
 
-        if(curl_switch_but_root != null) {
-            edit_switch_button[] e_s_b = curl_switch_but_root.GetComponentsInChildren<edit_switch_button>();
+        if(switch_buttons_root != null) {
+            edit_switch_button[] e_s_b = switch_buttons_root.GetComponentsInChildren<edit_switch_button>();
             for(int i = 0;i < e_s_b.Length;i++) {
                 
                 Destroy(e_s_b[i].gameObject);
@@ -1800,7 +1800,7 @@ public class constructor : MonoBehaviour {
     }
 
     void RemoveSave(string n) {
-        string dictorycy = Path.GetDirectoryName( n );
-        Directory.Delete( dictorycy, true );
+        string directory = Path.GetDirectoryName( n );
+        Directory.Delete( directory, true );
     }
 }

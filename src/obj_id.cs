@@ -29,15 +29,14 @@ public class obj_id : MonoBehaviour {
     }
 
     private string GenerateID() {
-        string allwodchar = "ABCDEFGHIJKLMNOPQRSTUVWXYZabcdefghijklmnopqrstuvwxyz0123456789";
-        char[] chlres = new char[10];
+        string allowed_chars = "ABCDEFGHIJKLMNOPQRSTUVWXYZabcdefghijklmnopqrstuvwxyz0123456789";
+        char[] chars = new char[10];
         System.Random rnd = new System.Random();
-        for (int i = 0; i < chlres.Length; i++){
-            chlres[i] = allwodchar[rnd.Next(allwodchar.Length)];
+        for (int i = 0; i < chars.Length; i++){
+            chars[i] = allowed_chars[rnd.Next(allowed_chars.Length)];
         }
 
-        string resID = new string(chlres);
-        return resID;
+        return new string(chars);
     }
 
 
