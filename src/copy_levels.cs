@@ -17,7 +17,6 @@ public class copy_levels : MonoBehaviour
 
             Directory.CreateDirectory(Application.persistentDataPath + "/levels/" + (i + 1));
             File.WriteAllBytes(Application.persistentDataPath + "/levels/" + (i + 1) + "/" + (i + 1) + ".lev", t.bytes);
-            t = null;
 
             t = Resources.Load<TextAsset>("levels/" + (i + 1) + "/" + (i + 1) + "jpg");
             File.WriteAllBytes(Application.persistentDataPath + "/levels/" + (i + 1) + "/" + (i + 1) + ".jpg", t.bytes);

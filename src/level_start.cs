@@ -26,7 +26,7 @@ public class level_start : MonoBehaviour
 	IEnumerator WaitFrame ()
 	{
 		yield return new WaitForEndOfFrame ();
-		transform.position = pl.transform.position;;
+		transform.position = pl.transform.position;
 		parts = GetComponentInChildren<ParticleSystem>();
 		parts.Play(true);
 		ActivePlayer(false);

@@ -564,7 +564,7 @@ public class settings_manager : MonoBehaviour
 	{
 		yield return new WaitForEndOfFrame();
 		
-		AudioSource [] auds = FindObjectsOfType(typeof(AudioSource)) as AudioSource[];
+		AudioSource [] auds = FindObjectsOfType<AudioSource>();
 	
 		sounds_audios.Clear();
 		

@@ -159,7 +159,7 @@ public class steam_atchvments : MonoBehaviour
 	
 	public void LoadCats()
 	{
-		obj_id[] objs = FindObjectsOfType(typeof(obj_id)) as obj_id[];
+		obj_id[] objs = FindObjectsOfType<obj_id>();
 		
 		
 		

@@ -42,7 +42,7 @@ namespace UnityEngine
         public static T FindObjectOfType<T>() where T : Object => (T)FindObjectOfType(typeof(T));
         public static T[] FindObjectsOfType<T>() where T : Object => (T[])FindObjectsOfType(typeof(T));
         static Object FindObjectOfType(Type type) => Engine.Find(type).FirstOrDefault();
-        public static Object[] FindObjectsOfType(Type type)
+        static Object[] FindObjectsOfType(Type type)
         {
             var found = Engine.Find(type).ToList();
             Array a = Array.CreateInstance(type, found.Count);
