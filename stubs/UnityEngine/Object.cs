@@ -40,15 +40,8 @@ namespace UnityEngine
             (T)Cloner.Clone(original, position, rotation, null);
 
         public static T FindObjectOfType<T>() where T : Object => (T)FindObjectOfType(typeof(T));
-        public static T[] FindObjectsOfType<T>() where T : Object => (T[])FindObjectsOfType(typeof(T));
+        public static T[] FindObjectsOfType<T>() where T : Object => Engine.Find(typeof(T)).Cast<T>().ToArray();
         static Object FindObjectOfType(Type type) => Engine.Find(type).FirstOrDefault();
-        static Object[] FindObjectsOfType(Type type)
-        {
-            var found = Engine.Find(type).ToList();
-            Array a = Array.CreateInstance(type, found.Count);
-            for (int i = 0; i < found.Count; i++) a.SetValue(found[i], i);
-            return (Object[])a;
-        }
     }
 
     public sealed class GameObject : Object

@@ -53,7 +53,7 @@ namespace Workshop
         }
 
         /// <summary>Publishes the level in levelFolder as a new item (id 0) or as an update of item id.</summary>
-        public static ulong Publish(ulong id, string levelFolder, string title, string description)
+        public static void Publish(ulong id, string levelFolder, string title, string description)
         {
             List<Item> items = List();
             Item item = items.FirstOrDefault(i => i.id == id && id != 0)
@@ -63,7 +63,6 @@ namespace Workshop
             item.file_name = Path.GetFileName(levelFolder);
             CopyLevel(levelFolder, ItemFolder(item.id));
             Write(item);
-            return item.id;
         }
 
         public static void Subscribe(ulong id, bool subscribe)
